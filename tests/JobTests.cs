@@ -36,8 +36,9 @@ public class JobTests : Play
     public void MoveTakesTheCrowToTheClickedHouse()
     {
         ToTurns();
-        Do("click Move", "rclick");
-        Assert.True(Shows("button Move"));
+        Do("click Move", "rclick", "click DraevenPortrait");
+        // The cancel lifts the lockout on popups
+        Assert.True(Shows("button Move") && Shows("button HousePopup"));
         Do("click Move", "click IdentitySlot1");
         Assert.Same(Empire, Crow.currentLocation);
         Do("click Draeven");

@@ -132,6 +132,7 @@ public class PlayerTurnUI : MonoBehaviour
     public void OnClick_CancelMapSelection()
     {
         waitingForMapInput = false;
+        COTCGameManager.Instance.isSelectingMoveDestination = false; // Popups work again
         ShowMovePhase(); // Re-show the Move panel
     }
 
