@@ -352,15 +352,15 @@ public class COTCGameManager : MonoBehaviour
         HouseController attacker = null;
         HouseType defenderType = HouseType.Empire;
 
-        foreach (var ham in activeMonarchs)
+        foreach (var house in activeMonarchs)
         {
-            foreach (var ta in ham.tensionMap)
+            foreach (var tension in house.tensionMap)
             {
-                if (ta.Value == maxTension && maxTension > warThreshold)
+                if (tension.Value == maxTension && maxTension > warThreshold)
                 {
                     potentialWars++;
-                    attacker = ham;
-                    defenderType = ta.Key;
+                    attacker = house;
+                    defenderType = tension.Key;
                 }
             }
         }
